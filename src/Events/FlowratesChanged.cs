@@ -1,0 +1,23 @@
+using ARotor;
+
+namespace ZalmeVia.Events
+{
+	/// <summary>
+	/// Message carrying winter and summer supply and extract flows together with their unit.
+	/// </summary>
+	public class FlowratesChanged
+	{
+		public bool SummerMode;
+		public double SupplyFlowWinter;
+		public double ExtractFlowWinter;
+		public double SupplyFlowSummer;
+		public double ExtractFlowSummer;
+		public FlowrateDimension FlowrateDimension;
+
+		#region constructors
+		public FlowratesChanged()
+		{
+		}
+		#endregion
+	}
+}
