@@ -1222,7 +1222,6 @@ namespace ZalmeVia.Models
                 // PermitFullQualityPrint = true is the value that takes effect.
                 PdfSecuritySettings securitySettings = pdfDocument.SecuritySettings;
                 securitySettings.OwnerPassword = "owner";
-                securitySettings.PermitAccessibilityExtractContent = false;
                 securitySettings.PermitAnnotations = false;
                 securitySettings.PermitAssembleDocument = false;
                 securitySettings.PermitExtractContent = true;

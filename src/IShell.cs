@@ -1,0 +1,6 @@
+namespace ZalmeVia
+{
+    public interface IShell
+    {
+    }
+}
