@@ -62,7 +62,7 @@ namespace ZalmeVia.ViewModels
             if (Environment.GetCommandLineArgs().Length > 1)
                 NuskaitomFaila(Environment.GetCommandLineArgs()[1]);
             else
-                NuskaitomFaila("last.rot2");
+                NuskaitomFaila(AppDomain.CurrentDomain.BaseDirectory + "last.rot2");
         }
         public void OnClose(System.ComponentModel.CancelEventArgs e)
         {

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ZalmeVia.Views
+{
+    public partial class ProjectInfoView : UserControl
+    {
+        public ProjectInfoView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ZalmeVia.Views
+{
+    public partial class ResultsView : UserControl
+    {
+        public ResultsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

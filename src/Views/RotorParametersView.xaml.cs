@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ZalmeVia.Views
+{
+    public partial class RotorParametersView : UserControl
+    {
+        public RotorParametersView()
+        {
+            InitializeComponent();
+        }
+    }
+}
