@@ -114,7 +114,8 @@ namespace ARotor
             double ms = supplyOutdoor.MassFlowrate / 3600, me = exhaustIndoor.MassFlowrate / 3600;
             double cs = ms * (1006 + 1860 * xso), ce = me * (1006 + 1860 * xei);
             double alpha = Nusselt * Conductivity(0.5 * (tso + tei)) / hydraulicDiameter;
-            double heat = Effectiveness(alpha * surface / 2, cs, ce, matrixCapacity) * Math.Min(cs, ce) * (tei - tso);
+            double supplyEfficiency = Effectiveness(alpha * surface / 2, cs, ce, matrixCapacity) * Math.Min(cs, ce) / cs;
+            double heat = supplyEfficiency * cs * (tei - tso);
             double tsi = tso + heat / cs;
 
             // Moisture. AL takes up what the exhaust condenses when it leaves below its dew point,
@@ -123,11 +124,11 @@ namespace ARotor
             if (foil == FoilType.AL)
             {
                 double condensed = me * Math.Max(0, xei - AirStateData.HumRatioOf(tei - heat / ce, 100, p));
-                xsi = xso + Math.Min((tsi - tso) / (tei - tso) * condensed, ms * Math.Max(0, AirStateData.HumRatioOf(tsi, 100, p) - xso)) / ms;
+                xsi = xso + Math.Min(supplyEfficiency * condensed, ms * Math.Max(0, AirStateData.HumRatioOf(tsi, 100, p) - xso)) / ms;
             }
             else
             {
-                xsi = xso + SorptionShares[foil] * (tsi - tso) / (tei - tso) * (xei - xso);
+                xsi = xso + SorptionShares[foil] * supplyEfficiency * (xei - xso);
             }
             double hsi = AirStateData.EnthalpyOf(tsi, xsi);
             double supplyCondensation = HoldAtSaturation(supplyIndoor, hsi, xsi);

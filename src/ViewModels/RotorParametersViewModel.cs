@@ -69,6 +69,7 @@ namespace ZalmeVia.ViewModels
 			// The default foil is AL, so this fills WaveHeight; H2 is in the AL list and stays
 			// selected.
 			AllowWaveHeights();
+			SelectedWaveIndex = WaveHeight.IndexOf(SelectedWaveHeight);
 		}
 
 

@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using ZalmeVia.ViewModels;
 
 namespace ZalmeVia.Views
 {
@@ -7,6 +8,15 @@ namespace ZalmeVia.Views
         public HousingView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A new picture list clears the selection; that -1 is not handed on as a casing choice.
+        /// </summary>
+        private void SelectCasing(object sender, SelectionChangedEventArgs e)
+        {
+            if (((ListBox)sender).SelectedIndex >= 0)
+                ((HousingViewModel)DataContext).SelectedCasingIndex = ((ListBox)sender).SelectedIndex;
         }
     }
 }
