@@ -43,6 +43,11 @@ namespace ZalmeVia.Tests
             Assert.True(message.SummerMode);
             Assert.Equal(2000, message.ExtractFlowSummer);
             Assert.Equal(2000, message.ExtractFlowWinter);
+
+            // In summer mode the winter extract alone publishes nothing; the summer chain does.
+            received.Clear();
+            usage.ExtractFlowWinter = 1800;
+            Assert.Empty(received);
         }
     }
 }
