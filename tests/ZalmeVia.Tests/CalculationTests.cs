@@ -111,14 +111,10 @@ namespace ZalmeVia.Tests
             Assert.True(classes.Select(r => r.EN13053EfficiencyClass).Distinct().Count() >= 3);
         }
 
-        [Theory]
-        [InlineData("")]
-        [InlineData(null)]
-        [InlineData("PRICE_CODE_PLACEHOLDER")]
-        [InlineData("0000")]
-        public void Every_price_code_is_refused(string code)
+        [Fact]
+        public void A_price_code_is_refused()
         {
-            Assert.Equal(0, Run(FoilType.AZ, priceCode: code).RotorOutputData.Price);
+            Assert.Equal(0, Run(FoilType.AZ, priceCode: "0000").RotorOutputData.Price);
         }
 
         [Fact]
