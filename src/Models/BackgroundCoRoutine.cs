@@ -26,8 +26,8 @@ namespace ZalmeVia.Models
             using (var bw = new BackgroundWorker())
             {
                 bw.DoWork += (s, e) => action();
-                // Completed is raised even if the action threw, and it carries no error.
-                bw.RunWorkerCompleted += (s, e) => Completed(this, new ResultCompletionEventArgs());
+                // Completed is raised even if the action threw, and then carries its error.
+                bw.RunWorkerCompleted += (s, e) => Completed(this, new ResultCompletionEventArgs { Error = e.Error });
                 bw.RunWorkerAsync();
             }
         }

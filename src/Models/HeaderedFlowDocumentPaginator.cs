@@ -67,6 +67,8 @@ namespace ZalmeVia.Models
 				sriLogo = Application.GetResourceStream(rLogo);
 				XmlReader xrLogo = new XmlTextReader(sriLogo.Stream);
 				ImageSource iLogo = new DrawingImage((((ResourceDictionary)XamlReader.Load(xrLogo))["DORLANIA_logo_"] as DrawingBrush).Drawing);
+				// Closing the reader also closes the resource stream it reads.
+				xrLogo.Close();
 
 				// Logo is 176.5 x 44.5, right-aligned with a 33.6 margin; on a page 816 wide its
 				// left edge is 816 - 176.5 - 33.6 = 605.9.

@@ -241,11 +241,11 @@ namespace ZalmeVia.Models
             {
                 return CalcRotorDiam(UsageDataViewModel, RotorParametersViewModel, HousingViewModel);
             }
-            // A result with fewer than 53 fields is treated as incomplete, and the call is
-            // repeated.
+            // A result with fewer than 53 fields is incomplete. Repeating the call cannot fill
+            // the buffer, so no fields are returned.
             if (r.Length < 53)
             {
-                return CalcRotorDiam(UsageDataViewModel, RotorParametersViewModel, HousingViewModel);
+                return new string[0];
             }
             return r;
         }
@@ -1198,9 +1198,11 @@ namespace ZalmeVia.Models
                     num2 += list[i].Length;
                 }
                 byte[] array = new byte[num2];
+                int offset = 0;
                 for (int j = 0; j < pdfDocument.PageCount; j++)
                 {
-                    Buffer.BlockCopy(list[j], 0, array, 0, list[j].Length);
+                    Buffer.BlockCopy(list[j], 0, array, offset, list[j].Length);
+                    offset += list[j].Length;
                 }
                 // MD5 yields 16 bytes, so the Base64 value written to /EncCon is always 24
                 // characters long.

@@ -66,7 +66,14 @@ namespace ZalmeVia.ViewModels
         }
         public void OnClose(System.ComponentModel.CancelEventArgs e)
         {
-            IssaugomFaila(AppDomain.CurrentDomain.BaseDirectory + "last.rot2");
+            try
+            {
+                IssaugomFaila(AppDomain.CurrentDomain.BaseDirectory + "last.rot2");
+            }
+            catch (UnauthorizedAccessException)
+            {
+                // The program's folder is read-only for this user: the window closes unsaved.
+            }
         }
         public void ShowResults()
         {            
@@ -264,7 +271,7 @@ namespace ZalmeVia.ViewModels
                 return;
             try
             {
-                NetDataContractSerializer ser = new NetDataContractSerializer();
+                NetDataContractSerializer ser = new NetDataContractSerializer() { Binder = new RotorProjectBinder() };
                 RotorProjectSaver prodata;
                 using (Stream stream = File.OpenRead(failas))
                 {
@@ -306,8 +313,9 @@ namespace ZalmeVia.ViewModels
                 HousingView.SelectedDriveType = prodata.HousingViewModel.SelectedDriveType;
  
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, "Error");
             }            
         }
         public void SaveFile()
@@ -359,7 +367,7 @@ namespace ZalmeVia.ViewModels
             HistoryFlyout = !HistoryFlyout;
         }
         public string AppVersion { get { return Assembly.GetExecutingAssembly().GetName().Version.ToString(); } }
-        public string AppHistory { get { return Properties.Resources.ChangeLog; } set { appHistory = value; NotifyOfPropertyChange(() => AppHistory); } }
+        public string AppHistory { get { return appHistory; } set { appHistory = value; NotifyOfPropertyChange(() => AppHistory); } }
 
         public void PublishPriceChanged()
         {

@@ -46,6 +46,11 @@ namespace ZalmeVia.ViewModels
         /// </summary>
         private int dp2211 = 250;
         private bool summerMode;
+        /// <summary>
+        /// Set while SupplyFlowWinter copies its value to winter extract in summer mode; the summer
+        /// setter chain then publishes once for the whole edit.
+        /// </summary>
+        private bool summerChainPublishes;
 
         [ImportingConstructor]
         public UsageDataViewModel(IEventAggregator events)
@@ -94,7 +99,9 @@ namespace ZalmeVia.ViewModels
                 NotifyOfPropertyChange(() => SupplyFlowWinter);
                 // Entering winter supply copies it to winter extract, and in summer mode also to
                 // both summer flows, so one entry fills all coupled fields.
+                summerChainPublishes = SummerMode;
                 ExtractFlowWinter = value;
+                summerChainPublishes = false;
                 if (SummerMode)
                 {
                     SupplyFlowSummer = value;
@@ -110,10 +117,9 @@ namespace ZalmeVia.ViewModels
             {
                 extractFlowWinter = value;
                 NotifyOfPropertyChange(() => ExtractFlowWinter);
-                // In summer mode publication is left to the summer setter chain started from
-                // SupplyFlowWinter, so one edit does not publish twice. Setting ExtractFlowWinter
-                // by itself in summer mode publishes nothing.
-                if (!SummerMode)
+                // When SupplyFlowWinter sets this in summer mode, publication is left to the
+                // summer setter chain it starts, so one edit does not publish twice.
+                if (!summerChainPublishes)
                 {
                     PublishFlowratesChanged();
                 }

@@ -17,5 +17,9 @@ namespace Caliburn.Micro
 
     public class ResultCompletionEventArgs : EventArgs
     {
+        /// <summary>
+        /// The exception the result failed with; null when it succeeded.
+        /// </summary>
+        public Exception Error;
     }
 }

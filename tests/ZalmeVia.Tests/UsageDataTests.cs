@@ -44,10 +44,12 @@ namespace ZalmeVia.Tests
             Assert.Equal(2000, message.ExtractFlowSummer);
             Assert.Equal(2000, message.ExtractFlowWinter);
 
-            // In summer mode the winter extract alone publishes nothing; the summer chain does.
+            // In summer mode the winter extract alone publishes too.
             received.Clear();
             usage.ExtractFlowWinter = 1800;
-            Assert.Empty(received);
+            message = Assert.Single(received);
+            Assert.Equal(1800, message.ExtractFlowWinter);
+            Assert.Equal(2000, message.ExtractFlowSummer);
         }
     }
 }
