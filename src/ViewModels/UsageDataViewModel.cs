@@ -308,12 +308,12 @@ namespace ZalmeVia.ViewModels
 
             if (SelectedFlowrateDimension == ARotor.FlowrateDimension.m3s.GetDescription())
             {
-                // Values in the m3s unit are divided by this fixed factor, e.g. 1199.36 becomes
+                // Mass flows in kg/h are divided by the standard air density, e.g. 1199.36 becomes
                 // about 1000.
-                SupplyVolFlowWinter = SupplyFlowWinter / 1.1993592767723829;
-                ExtractVolFlowWinter = ExtractFlowWinter / 1.1993592767723829;
-                SupplyVolFlowSummer = SupplyFlowSummer / 1.1993592767723829;
-                ExtractVolFlowSummer = ExtractFlowSummer / 1.1993592767723829;
+                SupplyVolFlowWinter = SupplyFlowWinter / AirStateData.StandardDensity;
+                ExtractVolFlowWinter = ExtractFlowWinter / AirStateData.StandardDensity;
+                SupplyVolFlowSummer = SupplyFlowSummer / AirStateData.StandardDensity;
+                ExtractVolFlowSummer = ExtractFlowSummer / AirStateData.StandardDensity;
             }
             else
             {
