@@ -196,46 +196,44 @@ namespace ZalmeVia.Models
         [HandleProcessCorruptedStateExceptions]
         internal string[] CalcRotorDiam(UsageDataViewModel UsageDataViewModel, RotorParametersViewModel RotorParametersViewModel, HousingViewModel HousingViewModel)
         {
-            int num = RotorParametersViewModel.SelectedRotorDiameter;
-            string text = "";
-            string text2 = "";
-            // The foil enum name is mapped to a one-letter code. A name not listed leaves text
+            int rotorDiameter = RotorParametersViewModel.SelectedRotorDiameter;
+            string foilCode = "";
+            string waveCode = "";
+            // The foil enum name is mapped to a one-letter code. A name not listed leaves foilCode
             // empty, and the field goes out blank.
-            string text3 = RotorParametersViewModel.SelectedFoilType.GetValueFromDescription<FoilType>().ToString();
-            switch (text3)
+            switch (RotorParametersViewModel.SelectedFoilType.GetValueFromDescription<FoilType>().ToString())
             {
-                case "AL": text = "N"; break;
-                case "AH": text = "H"; break;
-                case "AZ": text = "Z"; break;
-                case "AZM": text = "M"; break;
+                case "AL": foilCode = "N"; break;
+                case "AH": foilCode = "H"; break;
+                case "AZ": foilCode = "Z"; break;
+                case "AZM": foilCode = "M"; break;
             }
-            // Wave enum names pass through unchanged. An unlisted name also leaves text2 empty.
-            text3 = RotorParametersViewModel.SelectedWaveHeight.GetValueFromDescription<WaveType>().ToString();
-            switch (text3)
+            // Wave enum names pass through unchanged. An unlisted name also leaves waveCode empty.
+            switch (RotorParametersViewModel.SelectedWaveHeight.GetValueFromDescription<WaveType>().ToString())
             {
-                case "UL": text2 = "UL"; break;
-                case "SL": text2 = "SL"; break;
-                case "XL": text2 = "XL"; break;
-                case "L": text2 = "L"; break;
-                case "M": text2 = "M"; break;
+                case "UL": waveCode = "UL"; break;
+                case "SL": waveCode = "SL"; break;
+                case "XL": waveCode = "XL"; break;
+                case "L": waveCode = "L"; break;
+                case "M": waveCode = "M"; break;
             }
             // The request is a semicolon-separated record, and its field order is fixed: foil
             // code, three empty fields, diameter, wave, winter supply flow, outdoor temperature
             // and humidity, extract flow, indoor temperature and humidity, schematic code, drive
             // type, housing flag (1 or 0), pressure. It ends with a trailing separator.
-            string str = text + ";;;" + num + ";" + text2 + ";" + UsageDataViewModel.SupplyFlowWinter + ";" + UsageDataViewModel.OutdoorTemperatureWinter + ";" + UsageDataViewModel.OutdoorRelHumWinter + ";" + UsageDataViewModel.ExtractFlowWinter + ";" + UsageDataViewModel.IndoorTemperatureWinter + ";" + UsageDataViewModel.IndoorRelHumWinter + ";" + "PN-A1" + ";" + HousingViewModel.SelectedDriveType + ";" + (HousingViewModel.HasHousing ? "1" : "0") + ";" + UsageDataViewModel.AtmPressure + ";";
+            string request = foilCode + ";;;" + rotorDiameter + ";" + waveCode + ";" + UsageDataViewModel.SupplyFlowWinter + ";" + UsageDataViewModel.OutdoorTemperatureWinter + ";" + UsageDataViewModel.OutdoorRelHumWinter + ";" + UsageDataViewModel.ExtractFlowWinter + ";" + UsageDataViewModel.IndoorTemperatureWinter + ";" + UsageDataViewModel.IndoorRelHumWinter + ";" + "PN-A1" + ";" + HousingViewModel.SelectedDriveType + ";" + (HousingViewModel.HasHousing ? "1" : "0") + ";" + UsageDataViewModel.AtmPressure + ";";
             char[] separator = new char[1] { ';' };
-            string[] r;
-            string s = new string('\0', 200);
+            string[] fields;
+            string buffer = new string('\0', 200);
             int rCode = 0;
             if (rCode != 0)
             {
                 return new string[1] { rCode.ToString() };
             }
-            r = new string[0];
+            fields = new string[0];
             try
             {
-                r = s.Split(separator);
+                fields = buffer.Split(separator);
             }
             catch (AccessViolationException)
             {
@@ -243,11 +241,11 @@ namespace ZalmeVia.Models
             }
             // A result with fewer than 53 fields is incomplete. Repeating the call cannot fill
             // the buffer, so no fields are returned.
-            if (r.Length < 53)
+            if (fields.Length < 53)
             {
                 return new string[0];
             }
-            return r;
+            return fields;
         }
 
         /// <summary>
