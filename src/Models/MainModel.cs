@@ -287,12 +287,11 @@ namespace ZalmeVia.Models
             // The font string is a fallback list: Times New Roman is used where Calibri is
             // missing.
             FontFamily fontFamily = new FontFamily("Calibri, Times New Roman");
-            int num = 12;
             Table table = new Table()
             {
                 Margin = new Thickness(0, 7, 0, 0),
                 FontFamily = fontFamily,
-                FontSize = num,
+                FontSize = 12,
                 CellSpacing = 0
             };
             // The seven columns are label, unit, winter supply, winter exhaust, the gap, summer
@@ -344,9 +343,9 @@ namespace ZalmeVia.Models
                 if (showPrice)
                     if (RotorOutputData[0].Price > 0)
                         tableRow.Cells.Add(new TableCell(new Paragraph(new Run(RotorOutputData[0].Price.ToString("0.00")))));
-            InlineUIContainer inlineUIContainer = new InlineUIContainer();
-            Viewbox viewbox = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri("ZalmeVia;component/Resources/Logos/EuroventRotor.xaml", UriKind.Relative)).Stream));
-            inlineUIContainer.Child = viewbox;
+            InlineUIContainer logoContainer = new InlineUIContainer();
+            Viewbox logo = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri("ZalmeVia;component/Resources/Logos/EuroventRotor.xaml", UriKind.Relative)).Stream));
+            logoContainer.Child = logo;
             // Back to row 0, which at this point holds the date label and the date value spanning
             // columns 1 to 3. The empty cell fills the gap column 4, and the logo (Cells[3])
             // covers columns 5 to 6 over rows 0 to 4: date, customer, project, prepared-by and
@@ -354,7 +353,7 @@ namespace ZalmeVia.Models
             tableRow = table.RowGroups[0].Rows[0];
 
             tableRow.Cells.Add(new TableCell(new Paragraph()));
-            tableRow.Cells.Add(new TableCell(new Paragraph(inlineUIContainer)));
+            tableRow.Cells.Add(new TableCell(new Paragraph(logoContainer)));
             tableRow.Cells[3].ColumnSpan = 2;
             tableRow.Cells[3].RowSpan = 5;
             table.RowGroups[0].Rows.Add(new TableRow());
@@ -466,14 +465,14 @@ namespace ZalmeVia.Models
             // gives "ErP 2018".
             if (SupplyOutputData[0].TemperatureEfficiency >= 67)
             {
-                InlineUIContainer inlineUIContainer2 = new InlineUIContainer();
-                Viewbox viewbox2 = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri("ZalmeVia;component/Resources/Logos/checked.xaml", UriKind.Relative)).Stream));
-                viewbox2.Height = 12;
-                viewbox2.Width = 12;
-                inlineUIContainer2.Child = viewbox2;
-                inlineUIContainer2.BaselineAlignment = BaselineAlignment.Center;
+                InlineUIContainer checkMarkContainer = new InlineUIContainer();
+                Viewbox checkMark = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri("ZalmeVia;component/Resources/Logos/checked.xaml", UriKind.Relative)).Stream));
+                checkMark.Height = 12;
+                checkMark.Width = 12;
+                checkMarkContainer.Child = checkMark;
+                checkMarkContainer.BaselineAlignment = BaselineAlignment.Center;
                 paragraph.Inlines.Add("   ");
-                paragraph.Inlines.Add(inlineUIContainer2);
+                paragraph.Inlines.Add(checkMarkContainer);
 
                 if (SupplyOutputData[0].TemperatureEfficiency >= 73)
                 {
@@ -938,7 +937,7 @@ namespace ZalmeVia.Models
                 // B, C, mass and three blanks, which makes 15 in all. Adding or removing any row
                 // below the drive row shifts the anchor and breaks the span.
                 tableRow = table.RowGroups[0].Rows[table.RowGroups[0].Rows.Count - 15];
-                InlineUIContainer inlineUIContainer3 = new InlineUIContainer();
+                InlineUIContainer schematicContainer = new InlineUIContainer();
                 string filePath = "";
                 // The schematic depends on the housing type and the purge type. Po selects the PN
                 // variant. Otherwise, housing type A selects A1 to D1, and any other type selects
@@ -997,15 +996,15 @@ namespace ZalmeVia.Models
                 }
                 // If no branch above matched, filePath is still empty, and loading the resource
                 // fails.
-                Viewbox viewbox3 = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(filePath, UriKind.Relative)).Stream));
-                viewbox3.Width = 150;
-                inlineUIContainer3.Child = viewbox3;
+                Viewbox schematic = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(filePath, UriKind.Relative)).Stream));
+                schematic.Width = 150;
+                schematicContainer.Child = schematic;
                 // The drive row already holds three cells (label, unit, value), so this new cell
                 // is index 3. It starts at column 3 and spans columns 3 to 5, which leaves column
                 // 6 free for the foil drawing.
                 tableRow.Cells.Add(new TableCell());
                 tableRow.Cells[3].ColumnSpan = 3;
-                tableRow.Cells[3].Blocks.Add(new Paragraph(inlineUIContainer3) { Margin = new Thickness(40, 10, 0, 10) });
+                tableRow.Cells[3].Blocks.Add(new Paragraph(schematicContainer) { Margin = new Thickness(40, 10, 0, 10) });
                 tableRow.Cells[3].RowSpan = 15;
             }
             else
@@ -1019,10 +1018,10 @@ namespace ZalmeVia.Models
                 tableRow.Cells.Add(new TableCell(new Paragraph(new Run(repDict["massApprox"].ToString()))));
                 tableRow.Cells.Add(new TableCell(new Paragraph(new Run(repDict["kgDim"].ToString()))));
                 tableRow.Cells.Add(new TableCell(new Paragraph(new Run(RotorOutputData[0].Mass.ToString("0")))));
-                InlineUIContainer inlineUIContainer3 = new InlineUIContainer();
-                Viewbox viewbox3 = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri("ZalmeVia;component/Resources/Schemos/N.xaml", UriKind.Relative)).Stream));
-                viewbox3.Width = 150;
-                inlineUIContainer3.Child = viewbox3;
+                InlineUIContainer schematicContainer = new InlineUIContainer();
+                Viewbox schematic = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri("ZalmeVia;component/Resources/Schemos/N.xaml", UriKind.Relative)).Stream));
+                schematic.Width = 150;
+                schematicContainer.Child = schematic;
                 table.RowGroups[0].Rows.Add(new TableRow());
                 tableRow = table.RowGroups[0].Rows[table.RowGroups[0].Rows.Count - 1];
                 tableRow.Cells.Add(new TableCell(new Paragraph(new Run())));
@@ -1052,7 +1051,7 @@ namespace ZalmeVia.Models
                 tableRow.Cells.Add(new TableCell());
                 tableRow.Cells.Add(new TableCell());
                 tableRow.Cells[3].ColumnSpan = 3;
-                tableRow.Cells[3].Blocks.Add(new Paragraph(inlineUIContainer3) { Margin = new Thickness(40, 34, 0, 0) });
+                tableRow.Cells[3].Blocks.Add(new Paragraph(schematicContainer) { Margin = new Thickness(40, 34, 0, 0) });
                 tableRow.Cells[3].RowSpan = 15;
             }
             string path = "";
@@ -1071,23 +1070,23 @@ namespace ZalmeVia.Models
                     path = "ZalmeVia;component/Resources/Schemos/FoilType/repAZM.xaml";
                     break;
             }
-            InlineUIContainer inlineUIContainer4 = new InlineUIContainer();
-            Viewbox viewbox4 = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path, UriKind.Relative)).Stream));
-            viewbox4.Width = 70;
-            ((viewbox4.Child as Canvas).Children[1] as TextBlock).Text = RotorOutputData[0].WaveHeight.ToString("0.0#") + " " + repDict["mmDim"].ToString();
-            ((viewbox4.Child as Canvas).Children[2] as TextBlock).Text = RotorOutputData[0].WaveLength.ToString("0.0#") + " " + repDict["mmDim"].ToString();
-            ((viewbox4.Child as Canvas).Children[3] as TextBlock).Text = RotorOutputData[0].Thickness.ToString("0.00") + " " + repDict["mmDim"].ToString();
+            InlineUIContainer foilContainer = new InlineUIContainer();
+            Viewbox foilDrawing = (Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path, UriKind.Relative)).Stream));
+            foilDrawing.Width = 70;
+            ((foilDrawing.Child as Canvas).Children[1] as TextBlock).Text = RotorOutputData[0].WaveHeight.ToString("0.0#") + " " + repDict["mmDim"].ToString();
+            ((foilDrawing.Child as Canvas).Children[2] as TextBlock).Text = RotorOutputData[0].WaveLength.ToString("0.0#") + " " + repDict["mmDim"].ToString();
+            ((foilDrawing.Child as Canvas).Children[3] as TextBlock).Text = RotorOutputData[0].Thickness.ToString("0.00") + " " + repDict["mmDim"].ToString();
             // For AZM the fourth label shows a fixed 0.07 mm instead of the computed thickness.
             // "0.0#" prints a value such as 2.5 as "2.5" and 2.55 as "2.55".
             if (WaveFoil[0].FoilType == FoilType.AZM)
             {
-                ((viewbox4.Child as Canvas).Children[4] as TextBlock).Text = (0.07).ToString("0.00") + " " + repDict["mmDim"].ToString();
+                ((foilDrawing.Child as Canvas).Children[4] as TextBlock).Text = (0.07).ToString("0.00") + " " + repDict["mmDim"].ToString();
             }
             else
             {
-                ((viewbox4.Child as Canvas).Children[4] as TextBlock).Text = RotorOutputData[0].Thickness.ToString("0.00") + " " + repDict["mmDim"].ToString();
+                ((foilDrawing.Child as Canvas).Children[4] as TextBlock).Text = RotorOutputData[0].Thickness.ToString("0.00") + " " + repDict["mmDim"].ToString();
             }
-            inlineUIContainer4.Child = viewbox4;
+            foilContainer.Child = foilDrawing;
             // This is the same anchor row as the schematic. It has to be fetched again here
             // because tableRow may have moved since then. The foil drawing goes into column 6,
             // spanning the same 15 rows.
@@ -1095,15 +1094,15 @@ namespace ZalmeVia.Models
             tableRow.Cells.Add(new TableCell());
             // Cells[4] exists only because the schematic cell was added at index 3 just before
             // this. Both branches leave the anchor row holding exactly four cells at this point.
-            tableRow.Cells[4].Blocks.Add(new Paragraph(inlineUIContainer4) { Margin = new Thickness(22, 0, 0, 0) });
+            tableRow.Cells[4].Blocks.Add(new Paragraph(foilContainer) { Margin = new Thickness(22, 0, 0, 0) });
             tableRow.Cells[4].RowSpan = 15;
             // Padding is set last so it reaches every cell, including those added by the branches
             // above. Vertical padding of 0.5 keeps the rows tight enough for the page.
-            foreach (TableRow item in table.RowGroups[0].Rows)
+            foreach (TableRow row in table.RowGroups[0].Rows)
             {
-                foreach (TableCell item2 in item.Cells)
+                foreach (TableCell cell in row.Cells)
                 {
-                    item2.Padding = new Thickness(0, 0.5, 0, 0.5);
+                    cell.Padding = new Thickness(0, 0.5, 0, 0.5);
                 }
             }
             flowDocument.Blocks.Add(table);
@@ -1157,10 +1156,10 @@ namespace ZalmeVia.Models
             // a three-digit counter is appended, trying _000, _001 and so on until the name is
             // free.
             saveFileDialog.FileName = Path.GetTempPath() + RotorOutputData[0].Nomenclature + ".pdf";
-            int num = 0;
+            int counter = 0;
             while (File.Exists(saveFileDialog.FileName))
             {
-                saveFileDialog.FileName = Path.GetTempPath() + RotorOutputData[0].Nomenclature + "_" + num++.ToString("000") + ".pdf";
+                saveFileDialog.FileName = Path.GetTempPath() + RotorOutputData[0].Nomenclature + "_" + counter++.ToString("000") + ".pdf";
             }
             MemoryStream memoryStream = new MemoryStream();
             Package container = Package.Open(memoryStream, FileMode.Create, FileAccess.ReadWrite);
@@ -1186,30 +1185,30 @@ namespace ZalmeVia.Models
             xpsDocument2.Close();
             using (PdfDocument pdfDocument = PdfReader.Open(fileName, "some text"))
             {
-                List<byte[]> list = new List<byte[]>();
-                int num2 = 0;
+                List<byte[]> pageContents = new List<byte[]>();
+                int contentLength = 0;
                 // Each page's content stream is read back and its length is summed, which gives
                 // the size of the buffer that is hashed.
                 for (int i = 0; i < pdfDocument.PageCount; i++)
                 {
-                    list.Add(PdfSharp.Pdf.Content.ContentReader.ReadContent(pdfDocument.Pages[i]).ToContent());
-                    num2 += list[i].Length;
+                    pageContents.Add(PdfSharp.Pdf.Content.ContentReader.ReadContent(pdfDocument.Pages[i]).ToContent());
+                    contentLength += pageContents[i].Length;
                 }
-                byte[] array = new byte[num2];
+                byte[] buffer = new byte[contentLength];
                 int offset = 0;
                 for (int j = 0; j < pdfDocument.PageCount; j++)
                 {
-                    Buffer.BlockCopy(list[j], 0, array, offset, list[j].Length);
-                    offset += list[j].Length;
+                    Buffer.BlockCopy(pageContents[j], 0, buffer, offset, pageContents[j].Length);
+                    offset += pageContents[j].Length;
                 }
                 // MD5 yields 16 bytes, so the Base64 value written to /EncCon is always 24
                 // characters long.
-                using (MD5 mD = MD5.Create())
+                using (MD5 md5 = MD5.Create())
                 {
-                    array = mD.ComputeHash(array);
+                    buffer = md5.ComputeHash(buffer);
                 }
-                string value = Convert.ToBase64String(array);
-                pdfDocument.Info.Elements.Add(new KeyValuePair<string, PdfItem>("/EncCon", new PdfString(value)));
+                string hash = Convert.ToBase64String(buffer);
+                pdfDocument.Info.Elements.Add(new KeyValuePair<string, PdfItem>("/EncCon", new PdfString(hash)));
                 // Info entries are removed before they are re-added, because the element
                 // dictionary does not accept a key that is already present.
                 pdfDocument.Info.Elements.Remove("/Creator");
