@@ -259,17 +259,10 @@ namespace ZalmeVia.Models
             MemoryStream memoryStream = new MemoryStream();
             Package package = Package.Open(memoryStream, FileMode.Create, FileAccess.ReadWrite);
             Uri uri = new Uri("pack://InMemoryDocument.xps");
-            try
-            {
-                // The package URI is fixed, so a package from an earlier call may still be
-                // registered under it. It is removed first because PackageStore.AddPackage rejects
-                // a URI that is already present.
-                PackageStore.RemovePackage(uri);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // The package URI is fixed, so a package from an earlier call may still be
+            // registered under it. It is removed first because PackageStore.AddPackage rejects
+            // a URI that is already present.
+            PackageStore.RemovePackage(uri);
             PackageStore.AddPackage(uri, package);
             XpsDocument document = new XpsDocument(package, CompressionOption.Fast, uri.AbsoluteUri);
             XpsDocumentWriter xpsDocumentWriter = XpsDocument.CreateXpsDocumentWriter(document);
@@ -1118,16 +1111,9 @@ namespace ZalmeVia.Models
             // document sequence is what the viewer holds and what is exported.
             Package package2 = Package.Open(new MemoryStream(), FileMode.Create, FileAccess.ReadWrite);
             Uri uri2 = new Uri("pack://InMemoryDocument2.xps");
-            try
-            {
-                // This has the same reason as the first package: the second fixed URI has to be
-                // free before AddPackage is called.
-                PackageStore.RemovePackage(uri2);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // This has the same reason as the first package: the second fixed URI has to be
+            // free before AddPackage is called.
+            PackageStore.RemovePackage(uri2);
             PackageStore.AddPackage(uri2, package2);
             XpsDocument document2 = new XpsDocument(package2, CompressionOption.Fast, uri2.AbsoluteUri);
             XpsDocumentWriter xpsDocumentWriter2 = XpsDocument.CreateXpsDocumentWriter(document2);
