@@ -213,30 +213,30 @@ namespace ZalmeVia.ViewModels
         /// </summary>
         private void ChangeImageSource()
         {
-            var imlist = new List<Viewbox>();
+            var images = new List<Viewbox>();
             var path = new StringBuilder();
             path.Append("/ZalmeVia;component/Resources/Schemos/");
             if (PurgeType == PurgeType.None)
             {
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "PN-A1.xaml", UriKind.Relative)).Stream)));
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "PN-E1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "PN-A1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "PN-E1.xaml", UriKind.Relative)).Stream)));
             }
             else if (HousingType == HousingType.Horizontal)
             {
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "A1.xaml", UriKind.Relative)).Stream)));
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "B1.xaml", UriKind.Relative)).Stream)));
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "C1.xaml", UriKind.Relative)).Stream)));
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "D1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "A1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "B1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "C1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "D1.xaml", UriKind.Relative)).Stream)));
             }
             else
             {
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "E1.xaml", UriKind.Relative)).Stream)));
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "F1.xaml", UriKind.Relative)).Stream)));
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "G1.xaml", UriKind.Relative)).Stream)));
-                imlist.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "H1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "E1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "F1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "G1.xaml", UriKind.Relative)).Stream)));
+                images.Add((Viewbox)XamlReader.Load(new XmlTextReader(Application.GetResourceStream(new Uri(path + "H1.xaml", UriKind.Relative)).Stream)));
             }
 
-            InspSideImages = imlist;
+            InspSideImages = images;
         }
 
         private int selectedCasingIndex;

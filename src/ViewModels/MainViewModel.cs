@@ -350,12 +350,12 @@ namespace ZalmeVia.ViewModels
         {
             try
             {
-                string t = Application.Current.Resources.MergedDictionaries[0].Source.OriginalString.Substring(Application.Current.Resources.MergedDictionaries[0].Source.OriginalString.Length - 7, 2);                
-                if (t == "EN")
+                string language = Application.Current.Resources.MergedDictionaries[0].Source.OriginalString.Substring(Application.Current.Resources.MergedDictionaries[0].Source.OriginalString.Length - 7, 2);                
+                if (language == "EN")
                     Process.Start("InstrukcijaEN.pdf");
-                else if (t == "LT")
+                else if (language == "LT")
                     Process.Start("InstrukcijaLT.pdf");
-                else if (t == "RU")
+                else if (language == "RU")
                     Process.Start("InstrukcijaRU.pdf");
             }
             catch(Exception)
